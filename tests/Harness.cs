@@ -60,6 +60,14 @@ public sealed class Run : IDisposable
 
 	public static Vector3 Origin(int piece) => Camera.main.WorldToScreenPoint(Game.blockPiece[piece].transform.position);
 
+	/// <summary>Whether piece i stands at its place in the tray.</summary>
+	public static bool InTray(int piece)
+	{
+		var p = Game.blockPiece[piece];
+		var d = p.transform.localPosition - p.newPos;
+		return Mathf.Abs(d.x) < 1 && Mathf.Abs(d.y) < 1;
+	}
+
 	/// <summary>Drags piece i until the origin sits over screen point (x, y), then lets go.</summary>
 	public string Drag(int piece, float x, float y)
 	{
@@ -79,6 +87,12 @@ public sealed class Run : IDisposable
 
 	/// <summary>Drags piece i into the trash zone at the lower left.</summary>
 	public string Trash(int piece) => Drag(piece, 120, 250);
+
+	/// <summary>Puts blocks on the board through the board's own method, as placed pieces leave them.</summary>
+	public static void Fill(int row, int fromCol, int toCol)
+	{
+		for (int col = fromCol; col <= toCol; col++) Board.addNewBlock(row, col, 0);
+	}
 
 	public static int Filled => Enumerable.Range(0, 100).Count(i => !Board.Check(i / 10, i % 10));
 
