@@ -68,25 +68,26 @@ public sealed class Run : IDisposable
 		return Mathf.Abs(d.x) < 1 && Mathf.Abs(d.y) < 1;
 	}
 
-	/// <summary>Drags piece i until the origin sits over screen point (x, y), then lets go.</summary>
+	/// <summary>Drags piece i until its origin sits over the world point (x, y), then lets go.</summary>
 	public string Drag(int piece, float x, float y)
 	{
+		var target = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
 		var finger = Origin(piece);
 		var printed = Do($"down BlockPiece(Clone):{piece} {finger.x} {finger.y}", "wait 0.2");
 		for (int step = 0; step < 4; step++)
 		{
 			var origin = Origin(piece);
-			finger += new Vector3((x - origin.x) / 1.25f, (y - origin.y) / 1.55f, 0);
+			finger += new Vector3((target.x - origin.x) / 1.25f, (target.y - origin.y) / 1.55f, 0);
 			printed += Do($"move {finger.x} {finger.y}", "wait 0.3");
 		}
 		return printed + Do($"up {finger.x} {finger.y}", "wait 0.1");
 	}
 
 	/// <summary>Drags piece i so that its cell (0,0) lands on board cell (row, col).</summary>
-	public string Place(int piece, int row, int col) => Drag(piece, 49 * col + 237.5f, 49 * row + 517.5f);
+	public string Place(int piece, int row, int col) => Drag(piece, 49 * col - 122.5f, 49 * row - 122.5f);
 
 	/// <summary>Drags piece i into the trash zone at the lower left.</summary>
-	public string Trash(int piece) => Drag(piece, 120, 250);
+	public string Trash(int piece) => Drag(piece, -240, -390);
 
 	/// <summary>Puts blocks on the board through the board's own method, as placed pieces leave them.</summary>
 	public static void Fill(int row, int fromCol, int toCol)
