@@ -83,7 +83,7 @@ public class Commands
 				pressed = Find(words[1]);
 				var down = Handler<IPointerDownHandler>(pressed);
 				if (down == null) { Console.WriteLine("nothing to press at " + words[1]); return; }
-				down.OnPointerDown(new PointerEventData { selectedObject = pressed, position = Input.mousePosition });
+				down.OnPointerDown(new PointerEventData { selectedObject = pressed });
 				return;
 			case "move":
 				Point(words[1], words[2]);
@@ -91,7 +91,7 @@ public class Commands
 			case "up":
 				Point(words[1], words[2]);
 				var up = pressed ? Handler<IPointerUpHandler>(pressed) : null;
-				up?.OnPointerUp(new PointerEventData { selectedObject = pressed, position = Input.mousePosition });
+				up?.OnPointerUp(new PointerEventData { selectedObject = pressed });
 				pressed = null;
 				return;
 			case "key":

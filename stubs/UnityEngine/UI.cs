@@ -67,10 +67,7 @@ namespace UnityEngine.EventSystems
 		public GameObject selectedObject { get; set; }
 	}
 
-	public class PointerEventData : BaseEventData
-	{
-		public Vector2 position { get; set; }
-	}
+	public class PointerEventData : BaseEventData { }
 
 	public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
 	public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }

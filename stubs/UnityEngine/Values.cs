@@ -70,7 +70,6 @@ namespace UnityEngine
 	{
 		static readonly System.Random random = new System.Random();
 		public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);
-		public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
 	}
 
 	public static class Time
@@ -87,7 +86,7 @@ namespace UnityEngine
 		public static int height { get; set; } = 1280;
 	}
 
-	public enum KeyCode { None = 0, A = 97, Escape = 27 }
+	public enum KeyCode { A = 97, Escape = 27 }
 
 	public static class Input
 	{
@@ -100,7 +99,7 @@ namespace UnityEngine
 		internal static void EndFrame() => pressed.Clear();
 	}
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
+	public enum RuntimePlatform { OSXEditor = 0, LinuxPlayer = 13, Android = 11 }
 
 	public static class Application
 	{
@@ -144,7 +143,6 @@ namespace UnityEngine
 		public static int GetInt(string key, int defaultValue = 0) => Data.TryGetValue(key, out var v) ? v : defaultValue;
 		public static bool HasKey(string key) => Data.ContainsKey(key);
 		public static void SetInt(string key, int value) { Data[key] = value; Save(); }
-		public static void DeleteAll() { Data.Clear(); Save(); }
 		public static void Save() => File.WriteAllLines(Path, Data.Select(p => p.Key + "=" + p.Value));
 	}
 
