@@ -64,9 +64,15 @@ public class Commands
 
 	void Point(string x, string y) => Input.mousePosition = new Vector3(Number(x), Number(y), 0);
 
+	/// <summary>Runs one command; an exception in a handler is logged and play goes on, as the engine's event system does.</summary>
 	public void Run(string line)
 	{
-		var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		try { Execute(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)); }
+		catch (Exception e) { Debug.LogError(e); }
+	}
+
+	void Execute(string[] words)
+	{
 		if (words.Length == 0) return;
 		switch (words[0])
 		{

@@ -55,6 +55,8 @@ public class EndTests
 			Assert.DoesNotContain("OUT OF MOVES", shown);
 			Assert.DoesNotContain("imgTrashHighlight", run.Do("wait 4.5", "show"));
 			Assert.True(Run.Game.bGameActive);
+			run.Trash(1);
+			Assert.Contains("OUT OF MOVES", run.Do("wait 1.5", "show"));
 		}
 	}
 

@@ -73,6 +73,10 @@ public class HomeTests
 		Assert.Equal((3, 2, 0, 55, 91), (GameManager.TimeGameParam, GameManager.TrashesGameParam,
 			GameManager.BoundPiecesEasy, GameManager.BoundPiecesMedium, GameManager.BoundPiecesHard));
 		Assert.False(PlayerPrefs.HasKey("PlayerID"));
+
+		using var broken = new Run("time=two");
+		Assert.Contains("Error: System.FormatException", broken.Do("click btnPlay", "wait 0.1"));
+		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
 	}
 
 	[Fact]
