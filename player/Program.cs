@@ -113,6 +113,9 @@ public class Commands
 		}
 	}
 
+	/// <summary>A colour worth naming: anything but opaque white.</summary>
+	static string Tint(Graphic graphic) => graphic.color.a < 1 || graphic.color.g < 1 ? " " + graphic.color : "";
+
 	static void Show()
 	{
 		Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
@@ -122,9 +125,9 @@ public class Commands
 		foreach (var container in live.Where(g => g.GetComponent<CanvasContainerSetter>() != null))
 			Console.WriteLine("container size: " + ((RectTransform)container.transform).sizeDelta);
 		foreach (var text in live.Select(g => g.GetComponent<Text>()).Where(t => t != null && t.enabled))
-			Console.WriteLine(text.name + ": " + text.text + " @ " + (Vector2)text.transform.localPosition + (text.color.a < 1 || text.color.g < 1 ? " " + text.color : ""));
+			Console.WriteLine(text.name + ": " + text.text + " @ " + (Vector2)text.transform.localPosition + Tint(text));
 		foreach (var image in live.Select(g => g.GetComponent<Image>()).Where(i => i != null && i.enabled && i.name.StartsWith("img")))
-			Console.WriteLine("image " + image.name + (image.sprite ? " [" + image.sprite.name + "]" : "") + (image.color.a < 1 || image.color.g < 1 ? " " + image.color : ""));
+			Console.WriteLine("image " + image.name + (image.sprite ? " [" + image.sprite.name + "]" : "") + Tint(image));
 		if (SceneManager.GetActiveScene().name != "GameScene" || !GameBoard.GetInstance || GameBoard.GetInstance.putBlock == null) return;
 		for (int row = 9; row >= 0; row--)
 			Console.WriteLine(string.Concat(Enumerable.Range(0, 10).Select(col => GameBoard.GetInstance.Check(row, col) ? '.' : '#')));

@@ -26,12 +26,7 @@ public static class Scenes
 		return go;
 	}
 
-	static Image Img(string name, Transform parent, float x = 0, float y = 0, string sprite = null)
-	{
-		var image = Make(name, parent, x, y).AddComponent<Image>();
-		if (sprite != null) image.sprite = new Sprite(sprite);
-		return image;
-	}
+	static Image Img(string name, Transform parent, float x = 0, float y = 0) => Make(name, parent, x, y).AddComponent<Image>();
 
 	static Text Txt(string name, Transform parent, float x = 0, float y = 0, string text = "")
 	{

@@ -3,7 +3,6 @@
 // There is no paid play here: only a test's own call makes a cash match.
 using System;
 using System.Collections;
-using UnityEngine;
 
 namespace SkillzSDK
 {
