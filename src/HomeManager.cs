@@ -43,7 +43,8 @@ public class HomeManager : MonoBehaviour {
 
     void Start()
     {
-        // Android-only bridge; AndroidJavaClass calls do nothing useful in the editor or on iOS.
+        // Android-only bridge; in the editor or on iOS it is not there, so nothing is called.
+        if (Application.platform != RuntimePlatform.Android) return;
         AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 

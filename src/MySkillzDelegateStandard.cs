@@ -47,12 +47,14 @@ public class MySkillzDelegateStandard : MonoBehaviour, SkillzMatchDelegate
         GameManager.BoundPiecesMedium = tournamentRules.ContainsKey(keyBoundMedium) ? int.Parse(tournamentRules[keyBoundMedium].ToString()) : 55;
         GameManager.BoundPiecesHard = tournamentRules.ContainsKey(keyBoundHard) ? int.Parse(tournamentRules[keyBoundHard].ToString()) : 91;
 
-        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-        AndroidJavaClass x_PlayerActivity = new AndroidJavaClass("com.skillz.blockblitz.UnityPlayerActivity");
+        // The bridge exists only on Android; elsewhere the cash-match reports are skipped.
+        bool isAndroid = Application.platform == RuntimePlatform.Android;
+        AndroidJavaClass unityPlayer = isAndroid ? new AndroidJavaClass("com.unity3d.player.UnityPlayer") : null;
+        AndroidJavaObject activity = isAndroid ? unityPlayer.GetStatic<AndroidJavaObject>("currentActivity") : null;
+        AndroidJavaClass x_PlayerActivity = isAndroid ? new AndroidJavaClass("com.skillz.blockblitz.UnityPlayerActivity") : null;
 
 
-        if (matchInfo.IsCash == iCash)
+        if (isAndroid && matchInfo.IsCash == iCash)
         {
             // A random ID is drawn only when none is stored, then saved so the same ID is reused
             // on later matches.

@@ -21,7 +21,7 @@ public class HomeTests
 	[Fact]
 	public void HomeOpensWithBestScoreSoundIconPulseAndBridgeCall()
 	{
-		using var run = new Run();
+		using var run = new Run(platform: RuntimePlatform.Android);
 		PlayerPrefs.SetInt("Score", 420);
 		PlayerPrefs.SetInt("Sound", 0);
 		run.Restart();
@@ -31,6 +31,10 @@ public class HomeTests
 		Assert.DoesNotContain("imgEffectOn", shown);
 		Assert.True(GameObject.Find("btnPlay").transform.localScale.x > 1.05f);
 		Assert.Contains("Android: com.skillz.blockblitz.UnityPlayerActivity.create(com.unity3d.player.UnityPlayer.currentActivity)", run.Printed);
+
+		using var elsewhere = new Run();
+		Assert.DoesNotContain("Error", elsewhere.Printed);
+		Assert.DoesNotContain("Android:", elsewhere.Printed);
 	}
 
 	[Fact]
@@ -82,7 +86,7 @@ public class HomeTests
 	[Fact]
 	public void CashMatchRecordsThePlayerAndReportsTheFirstCashGameOnce()
 	{
-		using var run = new Run();
+		using var run = new Run(platform: RuntimePlatform.Android);
 		SkillzCrossPlatform.NextMatchIsCashForTests = true;
 		var first = run.Do("click btnPlay");
 		int id = PlayerPrefs.GetInt("PlayerID", -1);
@@ -96,5 +100,12 @@ public class HomeTests
 		var second = run.Do("click btnPlay");
 		Assert.Contains($"proGameStarted({id})", second);
 		Assert.DoesNotContain("firstProGame", second);
+
+		using var elsewhere = new Run();
+		SkillzCrossPlatform.NextMatchIsCashForTests = true;
+		var offAndroid = elsewhere.Do("click btnPlay", "wait 0.1");
+		Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+		Assert.DoesNotContain("Android:", offAndroid);
+		Assert.False(PlayerPrefs.HasKey("PlayerID"));
 	}
 }

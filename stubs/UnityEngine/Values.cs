@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine, not Unity itself: math values, time, input, screen, camera,
-// settings storage and the device parts (sound, animators, the Android bridge), which only print.
+// settings storage and the device parts (sound, animators, the Android bridge), which only print;
+// the bridge, as the engine's, throws off Android.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -223,7 +224,11 @@ namespace UnityEngine
 	public class AndroidJavaObject
 	{
 		readonly string path;
-		internal AndroidJavaObject(string path) { this.path = path; }
+		internal AndroidJavaObject(string path)
+		{
+			if (Application.platform != RuntimePlatform.Android) throw new InvalidOperationException("The Android bridge works only on Android");
+			this.path = path;
+		}
 
 		public override string ToString() => path;
 		static string Args(object[] args) => string.Join(", ", args);
