@@ -62,6 +62,9 @@ public class Commands
 		return default;
 	}
 
+	/// <summary>The event system's selection after a press: a button or toggle is selected, a press on anything else clears it.</summary>
+	static GameObject Selected(GameObject go) => go.GetComponent<Button>() || go.GetComponent<Toggle>() ? go : null;
+
 	void Point(string x, string y) => Input.mousePosition = new Vector3(Number(x), Number(y), 0);
 
 	/// <summary>Runs one command; an exception in a handler is logged and play goes on, as the engine's event system does.</summary>
@@ -89,7 +92,7 @@ public class Commands
 				pressed = Find(words[1]);
 				var down = Handler<IPointerDownHandler>(pressed);
 				if (down == null) { Console.WriteLine("nothing to press at " + words[1]); return; }
-				down.OnPointerDown(new PointerEventData { selectedObject = pressed });
+				down.OnPointerDown(new PointerEventData { selectedObject = Selected(pressed) });
 				return;
 			case "move":
 				Point(words[1], words[2]);
@@ -97,7 +100,7 @@ public class Commands
 			case "up":
 				Point(words[1], words[2]);
 				var up = pressed ? Handler<IPointerUpHandler>(pressed) : null;
-				up?.OnPointerUp(new PointerEventData { selectedObject = pressed });
+				up?.OnPointerUp(new PointerEventData { selectedObject = Selected(pressed) });
 				pressed = null;
 				return;
 			case "key":

@@ -43,19 +43,19 @@ public class PlayerInput : MonoBehaviour ,IPointerDownHandler, IPointerUpHandler
     }
 
     /// <summary>
-    /// These handlers only log the selected object's name.
+    /// These handlers only log the selected object's name, or "none" when nothing is selected.
     /// </summary>
     public void OnPointerDown(PointerEventData eventData)
     {
-        Debug.Log("Pointer Down "+eventData.selectedObject.name);
+        Debug.Log("Pointer Down "+(eventData.selectedObject != null ? eventData.selectedObject.name : "none"));
     }
     public void OnPointerUp(PointerEventData eventData)
     {
-        Debug.Log("Pointer Down " + eventData.selectedObject.name);
+        Debug.Log("Pointer Down " + (eventData.selectedObject != null ? eventData.selectedObject.name : "none"));
     }
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        Debug.Log("Pointer Down " + eventData.selectedObject.name);
+        Debug.Log("Pointer Down " + (eventData.selectedObject != null ? eventData.selectedObject.name : "none"));
     }
 }

@@ -90,7 +90,9 @@ public class EverywhereTests
 	{
 		using var run = new Run().StartGame();
 		Assert.Null(GameObject.Find("Panel_Pause"));
-		Assert.Contains("Log: Pointer Down PlayerInput", run.Do("down PlayerInput 10 10"));
+		var tap = run.Do("down PlayerInput 10 10", "up 10 10");
+		Assert.Contains("Log: Pointer Down none", tap);
+		Assert.DoesNotContain("Error", tap);
 		new GameObject("Link").AddComponent<OpenURL>().Open("https://example.org/a b");
 		Assert.Contains("OpenURL: https://example.org/a b", run.Printed);
 		Assert.Equal("21.0.12", ZalralinUnityVersion.VersionString());
