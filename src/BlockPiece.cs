@@ -26,6 +26,8 @@ public class BlockPiece : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     public Vector3 newPos;
 
     Vector3 offset;
+    // The running grow or return lerp, stopped before the next one starts.
+    Coroutine lerp;
 
     public IEnumerator Dissapear(float delay, float duration)
     {
@@ -199,8 +201,8 @@ public class BlockPiece : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
             // Stores the gap between the piece and the touch so dragging keeps that gap each
             // frame.
             offset = destination - GetNewTouchedPosition ();
-            StopCoroutine("LerpProcessing");
-            StartCoroutine(LerpProcessing((time) =>
+            if (lerp != null) StopCoroutine(lerp);
+            lerp = StartCoroutine(LerpProcessing((time) =>
             {
                 transform.localScale = Vector3.Lerp(startScale, Vector3.one, time);
                 transform.position = Vector3.Lerp(startPosition, destination, time);
@@ -340,8 +342,8 @@ public class BlockPiece : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
         {
             Vector3 startScale = transform.localScale;
             Vector3 startPosition = transform.localPosition;
-            StopCoroutine("LerpProcessing");
-            StartCoroutine(LerpProcessing((time) =>
+            if (lerp != null) StopCoroutine(lerp);
+            lerp = StartCoroutine(LerpProcessing((time) =>
             {
                 transform.localScale = Vector3.Lerp(startScale, Vector3.one * kScaleCoef, time);
                 transform.localPosition = Vector3.Lerp(startPosition, newPos, time);

@@ -478,11 +478,11 @@ public class GameManager : MonoBehaviour
 			UpdateTime();
 			yield return new WaitForSeconds(1);
 
-			// While paused or in the tutorial the loop keeps ticking each second but the clock
-			// does not run down.
-			if(bTutorial || bGamePaused)
+			// While paused or in the tutorial the wait goes on a second at a time and the clock
+			// does not run down, so the time and its warnings are not shown again.
+			while(bTutorial || bGamePaused)
 			{
-				continue;
+				yield return new WaitForSeconds(1);
 			}
 
 			iGameTime--;
@@ -520,7 +520,7 @@ public class GameManager : MonoBehaviour
 			yield return new WaitForSeconds(10f);
 		}
 		yield return new WaitForSeconds(1.2f);
-		Destroy(txtLeftTime);
+		Destroy(txtLeftTime.gameObject);
 	}
 
 	public void CreateBlockPieces()
