@@ -26,7 +26,7 @@ public class BlockPiece : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     public Vector3 newPos;
 
     Vector3 offset;
-    // The running grow or return lerp, stopped before the next one starts.
+    // The running grow or return lerp, stopped on release and before the next one starts.
     Coroutine lerp;
 
     public IEnumerator Dissapear(float delay, float duration)
@@ -270,6 +270,7 @@ public class BlockPiece : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
 
         bTouched = false;
+        if (lerp != null) StopCoroutine(lerp);
         bool bCheck = true;
 
         // Lower-left screen area is the trash zone; with no trash uses left the piece goes back to
