@@ -343,7 +343,6 @@ public class BlockPiece : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
         {
             Vector3 startScale = transform.localScale;
             Vector3 startPosition = transform.localPosition;
-            if (lerp != null) StopCoroutine(lerp);
             lerp = StartCoroutine(LerpProcessing((time) =>
             {
                 transform.localScale = Vector3.Lerp(startScale, Vector3.one * kScaleCoef, time);
