@@ -49,7 +49,7 @@ public class Block : MonoBehaviour
 		transform.SetParent (GameBoard.GetInstance.imgBlockBoard.transform);
 		// Starts 10 units up and right of its cell so CreateAnimation slides it into place; column
 		// 0 lands at x = -219.6.
-		transform.localPosition = new Vector2((float)(iCol - 4.5f) * 48.8f + 10f, (float)(iRow - 4.5f) * 48.8f + 10f);
+		transform.localPosition = new Vector2((iCol - 4.5f) * 48.8f + 10f, (iRow - 4.5f) * 48.8f + 10f);
 		transform.localScale = Vector3.one;
         blockStatus = BLOCKSTATUS.CREATE_ANIMATING;
 		StartCoroutine ("CreateAnimation");

@@ -108,11 +108,11 @@ public class BlockPiece : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 			if (bottom < blockData[j].y) bottom = (int)blockData[j].y;
 		}
 		// Shape centre in cell units; a shape spanning rows 0 to 2 gives (0+2)/2+0.5 = 1.5.
-		newPivot = new Vector3((float)(bottom+ top) / 2f + 0.5f, (float)(right + left) / 2f + 0.5f, 1f);
+		newPivot = new Vector3((bottom+ top) / 2f + 0.5f, (right + left) / 2f + 0.5f, 1f);
 
         // Centre as an offset from the grid middle in grid widths: 1.5/5-0.5 = -0.2, which shifts
         // newPos by 30 units below.
-        deltaPivot = new Vector3 (((float)(bottom + top) / 2f + 0.5f) / 5f - 0.5f, ((float)(right + left) / 2f + 0.5f) / 5f - 0.5f, 1.0f);
+        deltaPivot = new Vector3 (((bottom + top) / 2f + 0.5f) / 5f - 0.5f, ((right + left) / 2f + 0.5f) / 5f - 0.5f, 1.0f);
 
 		transform.localScale = new Vector3 (kScaleCoef, kScaleCoef, 1f);
         newPos = new Vector3(originalPos.x - deltaPivot.x * 150, originalPos.y - deltaPivot.y * 150, -20);

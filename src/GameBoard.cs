@@ -110,7 +110,7 @@ public class GameBoard : MonoBehaviour {
 	{
 		string posKey = row.ToString() + "," + col.ToString();
 
-		Block blockTemp = Instantiate(blockPrefab) as Block;
+		Block blockTemp = Instantiate(blockPrefab);
 		blockTemp.Create (row, col, color);
 
 		putBlock.Add (posKey, blockTemp);
@@ -494,7 +494,7 @@ public class GameBoard : MonoBehaviour {
 	//－　スコアを追加する関数
 	public Score AddScore(Vector2 pos, int amount, bool bPowerup)
 	{
-		Score scoreTemp = Instantiate(scorePrefab) as Score;
+		Score scoreTemp = Instantiate(scorePrefab);
 		scoreTemp.Create (pos, amount, bPowerup);
 
 		return scoreTemp;
@@ -504,7 +504,7 @@ public class GameBoard : MonoBehaviour {
 	{
 		// After this putBlock is null, so any later use of the board needs Awake to run again.
 		foreach (var p in putBlock) {
-			Block item = (Block)p.Value;
+			Block item = p.Value;
 			Destroy(item.gameObject);
 		}
 
