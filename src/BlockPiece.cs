@@ -288,7 +288,6 @@ public class BlockPiece : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
         }
         else
         {
-            Transform t = GameBoard.GetInstance.imgBlockBoard.transform;
             // Maps the piece's local position to a board cell in 49-unit steps; the -2 accounts
             // for the 5x5 grid being offset from the shape's origin.
             int row = (int)((transform.localPosition.y + 245f) / 49f) - 2;

@@ -20,9 +20,6 @@ public class MySkillzDelegateStandard : MonoBehaviour, SkillzMatchDelegate
     // Here is where the game should be configured based on the tournament rules.
     public void OnMatchWillBegin(Match matchInfo)
     {
-		// Compared with matchInfo.IsCash; true means the analytics calls below run only for cash
-		// matches.
-		bool iCash = true;
         Debug.Log("#### OnTournamentWillBegin! ####");
 
         Hashtable tournamentRules = SkillzCrossPlatform.GetMatchRules ();
@@ -54,7 +51,7 @@ public class MySkillzDelegateStandard : MonoBehaviour, SkillzMatchDelegate
         AndroidJavaClass x_PlayerActivity = isAndroid ? new AndroidJavaClass("com.skillz.blockblitz.UnityPlayerActivity") : null;
 
 
-        if (isAndroid && matchInfo.IsCash == iCash)
+        if (isAndroid && matchInfo.IsCash)
         {
             // A random ID is drawn only when none is stored, then saved so the same ID is reused
             // on later matches.

@@ -71,9 +71,7 @@ public class Score : MonoBehaviour
 		if(bPowerUp) {
 			GetComponent<Text>().color = originColor;
 		}
-		Vector3 posSrc = tr.localPosition;
 		Vector3 posTarget =  new Vector3(200f, 314f, 0);
-		Vector3 screenSize = new Vector3(Screen.width, Screen.height,0);
 		float time = 1f;
 	
 		iTween.MoveTo(gameObject, iTween.Hash("position", posTarget, "islocal", true, "easetype", iTween.EaseType.easeInSine, "time", time));
