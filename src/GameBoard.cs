@@ -140,29 +140,29 @@ public class GameBoard : MonoBehaviour {
 
 		for (int row = 0; row < 10; row++)
 		{
-			bool bCanRemoveVertical = false;
-			bool bCanRemoveHorital = false;
+			bool bRowHasGap = false;
+			bool bColumnHasGap = false;
 
 			//－　縦横１０個置かれているかを判定する
 			for (int col = 0; col < 10; col++) {				
 				// The outer index is used as the row here and as the column in the second key, so
 				// one pass checks row "row" and column "row" together; a flag set true means a gap
 				// was found, so a line is full only when its flag stays false.
-				string a1 = row.ToString () + "," + col.ToString ();
-				if (!putBlock.ContainsKey (a1)) {
-					bCanRemoveVertical = true;
+				string posKey = row.ToString () + "," + col.ToString ();
+				if (!putBlock.ContainsKey (posKey)) {
+					bRowHasGap = true;
 				}
 
-				a1 = col.ToString () + "," + row.ToString ();
-				if (!putBlock.ContainsKey (a1)) {
-					bCanRemoveHorital = true;
+				posKey = col.ToString () + "," + row.ToString ();
+				if (!putBlock.ContainsKey (posKey)) {
+					bColumnHasGap = true;
 				}
 			}
 
 			// A full row is flagged with bHorizontal true and a full column with false; blocks are
 			// only marked here and removed later, so a cell shared by a full row and a full column
 			// is counted once per line and never looked up after removal.
-			if (!bCanRemoveVertical) {
+			if (!bRowHasGap) {
 				PowerUp p;
 				p = new PowerUp ();
 				p.bHorizontal = true;
@@ -171,12 +171,12 @@ public class GameBoard : MonoBehaviour {
 				
 				//－　縦にブロックを除去する
 				for (int col = 0; col < 10; col++) {				
-					string a1 = row.ToString () + "," + col.ToString ();
+					string posKey = row.ToString () + "," + col.ToString ();
 
-					putBlock [a1].bWillRemove = true;
+					putBlock [posKey].bWillRemove = true;
 
-					posScoreX += putBlock [a1].transform.localPosition.x;
-					posScoreY += putBlock [a1].transform.localPosition.y;
+					posScoreX += putBlock [posKey].transform.localPosition.x;
+					posScoreY += putBlock [posKey].transform.localPosition.y;
 
 					iCntBlocks++;
 				}
@@ -184,7 +184,7 @@ public class GameBoard : MonoBehaviour {
 				iRemoveCount++;
 			}
 
-			if (!bCanRemoveHorital) {
+			if (!bColumnHasGap) {
 				PowerUp p;
 				p = new PowerUp ();
 				p.bHorizontal = false;
@@ -193,12 +193,12 @@ public class GameBoard : MonoBehaviour {
 
 				//－　横にブロックを除去する
 				for (int col = 0; col < 10; col++) {				
-					string a1 = col.ToString () + "," + row.ToString ();
+					string posKey = col.ToString () + "," + row.ToString ();
 
-					putBlock [a1].bWillRemove = true;
+					putBlock [posKey].bWillRemove = true;
 
-					posScoreX += putBlock [a1].transform.localPosition.x;
-					posScoreY += putBlock [a1].transform.localPosition.y;
+					posScoreX += putBlock [posKey].transform.localPosition.x;
+					posScoreY += putBlock [posKey].transform.localPosition.y;
 
 					iCntBlocks++;
 				}			
@@ -219,24 +219,24 @@ public class GameBoard : MonoBehaviour {
 			for (int row = 0; row < 10; row++)
 			{
 				for (int col = 0; col < 10; col++) {				
-					string a1 = row.ToString () + "," + col.ToString ();
+					string posKey = row.ToString () + "," + col.ToString ();
 
-					if (putBlock.ContainsKey (a1)) {
+					if (putBlock.ContainsKey (posKey)) {
 
-						if (putBlock [a1].bWillRemove) {
+						if (putBlock [posKey].bWillRemove) {
 
 							// bPowerBolt and bFireStreak are both still false at this point, so
 							// this branch never runs.
 							if (bPowerBolt && bFireStreak) {
-								putBlock [a1].transform.Find ("imgFire").gameObject.SetActive (true);
+								putBlock [posKey].transform.Find ("imgFire").gameObject.SetActive (true);
 							}
 
-							putBlock [a1].transform.Find ("imgBolt").gameObject.SetActive (true);
+							putBlock [posKey].transform.Find ("imgBolt").gameObject.SetActive (true);
 
-							putBlock [a1].bRemoved = true;
-							putBlock [a1].StartCoroutine ("RemoveAnimation");
+							putBlock [posKey].bRemoved = true;
+							putBlock [posKey].StartCoroutine ("RemoveAnimation");
 	
-							putBlock.Remove (a1);
+							putBlock.Remove (posKey);
 						}						
 
 					}

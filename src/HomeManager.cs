@@ -48,8 +48,8 @@ public class HomeManager : MonoBehaviour {
         AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
-        AndroidJavaClass x_PlayerActivity = new AndroidJavaClass("com.skillz.blockblitz.UnityPlayerActivity");
-        x_PlayerActivity.CallStatic("create", activity);
+        AndroidJavaClass playerActivity = new AndroidJavaClass("com.skillz.blockblitz.UnityPlayerActivity");
+        playerActivity.CallStatic("create", activity);
     }
 
     void Update () {

@@ -48,7 +48,7 @@ public class MySkillzDelegateStandard : MonoBehaviour, SkillzMatchDelegate
         bool isAndroid = Application.platform == RuntimePlatform.Android;
         AndroidJavaClass unityPlayer = isAndroid ? new AndroidJavaClass("com.unity3d.player.UnityPlayer") : null;
         AndroidJavaObject activity = isAndroid ? unityPlayer.GetStatic<AndroidJavaObject>("currentActivity") : null;
-        AndroidJavaClass x_PlayerActivity = isAndroid ? new AndroidJavaClass("com.skillz.blockblitz.UnityPlayerActivity") : null;
+        AndroidJavaClass playerActivity = isAndroid ? new AndroidJavaClass("com.skillz.blockblitz.UnityPlayerActivity") : null;
 
 
         if (isAndroid && matchInfo.IsCash)
@@ -57,16 +57,16 @@ public class MySkillzDelegateStandard : MonoBehaviour, SkillzMatchDelegate
             // on later matches.
             int playerID = PlayerPrefs.GetInt("PlayerID", Random.Range(0, int.MaxValue));
             PlayerPrefs.SetInt("PlayerID", playerID);
-            x_PlayerActivity.CallStatic("proGameStarted", playerID);
+            playerActivity.CallStatic("proGameStarted", playerID);
             // Per-player key whose presence marks that the first cash game was already reported.
-            string firstPro_Game = playerID.ToString() + "Pro_Games";
+            string firstProGameKey = playerID.ToString() + "Pro_Games";
 
-            if (!PlayerPrefs.HasKey(firstPro_Game))
+            if (!PlayerPrefs.HasKey(firstProGameKey))
             {
-                PlayerPrefs.SetInt(firstPro_Game, 1);
+                PlayerPrefs.SetInt(firstProGameKey, 1);
                 // Saved right away so a crash during the match cannot report the first game twice.
                 PlayerPrefs.Save();
-                x_PlayerActivity.CallStatic("firstProGame", playerID);
+                playerActivity.CallStatic("firstProGame", playerID);
             }
         }
         // Loaded last so all match parameters are set before GameScene reads them.
