@@ -123,8 +123,7 @@ public class BlockPiece : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 			for (int j = 0; j < 5; j++)
 			{
 				bool bAdd = false;
-				// Stops searching once enough cells are found; shape cells still turn on through
-				// the inner match.
+				// iCnt is never raised, so every grid cell is matched against the shape.
 				if (iCnt < iBlocks)
 				{
 					for (int k = 0; k < iDataSize; k++)
